@@ -1561,6 +1561,7 @@ namespace GALVOTIX.App.Wpf.Encoding
         }
 
         asciiEnout.Close();
+        result = (int) charCnt;
       }
       catch (Exception ex)
       {
@@ -1783,8 +1784,7 @@ namespace GALVOTIX.App.Wpf.Encoding
             }
             else
             {
-              // cnt is the value returned by EncryptFile or DecryptFile. For decryption this is
-              // the count from the last chunk only.
+              // cnt is the value returned by EncryptFile or DecryptFile.
               var chars = string.Format(" {0} " + ExtensionMethods.Translated("messagecharsareencoded"), cnt);
               status = status + " | " + chars;
               dataSet.Color = 0;
