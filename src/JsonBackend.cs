@@ -60,9 +60,8 @@ namespace GALVOTIX.App.Wpf.Encoding
             {
                 var diff = now.Subtract(_last.Value);
                 diff = diff.Duration();
-                // Milliseconds is only the millisecond part of the interval, so a gap of 1.25 s
-                // logs 250.
-                text = diff.Milliseconds.ToString();
+                // The whole interval in milliseconds, so a gap of 1.25 s logs 1250.
+                text = ((long) diff.TotalMilliseconds).ToString();
             }
             else
             {

@@ -523,6 +523,7 @@ namespace GALVOTIX.App.Wpf.Encoding
         if (ListOfFilesToEncode != null)
         {
           ListOfFilesToEncode.Clear();
+          CheckStartButton();
         }
 
         OnPropertyChanged();
@@ -772,9 +773,9 @@ namespace GALVOTIX.App.Wpf.Encoding
 
     public string ApplicationVersion
     {
-      // The version is shown as Major.MinorRevision. Build and Revision are not shown.
+      // The version is shown as Major.Minor. Build and Revision are not shown.
       get => _applicationVersion = Assembly.GetExecutingAssembly().GetName().Version.Major + "." +
-                                   Assembly.GetExecutingAssembly().GetName().Version.MinorRevision;
+                                   Assembly.GetExecutingAssembly().GetName().Version.Minor;
     }
 
     public string LabelApplicationVersion
@@ -988,6 +989,7 @@ namespace GALVOTIX.App.Wpf.Encoding
           // Changing the mode clears the queue, because target names and accepted extensions
           // depend on the mode.
           ListOfFilesToEncode.Clear();
+          CheckStartButton();
           break;
         case "FileExtensionEncrypt":
           _settings.LastFileExtensionEncrypt = FileExtensionEncrypt;
@@ -1286,8 +1288,9 @@ namespace GALVOTIX.App.Wpf.Encoding
       }
 
       // This collapses the doubled separator that appears when the folder already ends in a
-      // backslash. For example, "C:\" + "\" + "part" becomes "C:\part".
-      targetFilename = targetFilename.Replace("\\\\", "\\");
+      // backslash. For example, "C:\" + "\" + "part" becomes "C:\part". The first character is
+      // kept as it is, so a network path keeps its leading "\\".
+      targetFilename = targetFilename.Substring(0, 1) + targetFilename.Substring(1).Replace("\\\\", "\\");
 
       // Encrypt mode accepts sources with the decrypt extension and gives the target the encrypt
       // extension. Decrypt mode does the reverse.
@@ -1506,6 +1509,7 @@ namespace GALVOTIX.App.Wpf.Encoding
     private int DecryptFile()
     {
       var result = 0;
+      StreamWriter asciiEnout = null;
 
       try
       {
@@ -1522,7 +1526,7 @@ namespace GALVOTIX.App.Wpf.Encoding
           File.Delete(_targetFileName);
         }
 
-        var asciiEnout = File.AppendText(_targetFileName);
+        asciiEnout = File.AppendText(_targetFileName);
 
         // The offset advances by the byte count the library reports for each chunk, so the loop
         // ends once the reported counts add up to the source file length. Each call asks for at
@@ -1533,8 +1537,8 @@ namespace GALVOTIX.App.Wpf.Encoding
           result = decode_cnc_file(buffer, _fileToEncode, fileoffset, 1000, Password, buffer2);
           charCnt += result;
 
-          // A negative count is turned into an exception so that the outer catch records
-          // EncodingDllError for this file.
+          // A negative count is turned into an exception so that the outer catch closes the
+          // target and records EncodingDllError for this file.
           if (result < 0)
           {
             throw new Exception("decoded bytes negative");
@@ -1565,6 +1569,7 @@ namespace GALVOTIX.App.Wpf.Encoding
       }
       catch (Exception ex)
       {
+        asciiEnout?.Close();
         MessageBox.Show(ex.Message);
         _state = States.EncodingDllError;
         _error = true;

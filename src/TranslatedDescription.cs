@@ -2,9 +2,15 @@ namespace GALVOTIX.App.Wpf.Encoding
 {
     public class TranslatedDescription
     {
+        private string _id;
+
         /// <summary>
-        /// The getter reads its own Id, so any access recurses until the stack overflows.
+        /// Set to a word's Id; reads back its translation followed by a colon.
         /// </summary>
-        public string Id => Encoding.ExtensionMethods.Translated(Id) + ":";
+        public string Id
+        {
+            get => Encoding.ExtensionMethods.Translated(_id) + ":";
+            set => _id = value;
+        }
     }
 }

@@ -56,8 +56,12 @@ namespace GALVOTIX.App.Wpf.Encoding
             set
             {
                 _designLanguage = value;
-                // Setting the design language translates the current Id again.
-                GetDesignText(Id);
+                // Inside the designer process, setting the design language translates the current
+                // Id again; the running application keeps its runtime translation.
+                if (System.Diagnostics.Process.GetCurrentProcess().ProcessName.ToLower() == @"xdesproc")
+                {
+                    GetDesignText(Id);
+                }
             }
         }
 
@@ -86,8 +90,7 @@ namespace GALVOTIX.App.Wpf.Encoding
 
         private void GetDesignText(string value)
         {
-            // Reads a path that still holds a literal "{0}" placeholder.
-            var words = JsonConvert.DeserializeObject<List<Words>>(File.ReadAllText(@"{0}\Words.json"));
+            var words = JsonConvert.DeserializeObject<List<Words>>(File.ReadAllText(Path.Combine(Statics.ApplicationPath, "Words.json")));
 
             if (words.Any(w => w.Id == value))
             {

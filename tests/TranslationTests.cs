@@ -43,5 +43,16 @@ namespace GALVOTIX.App.Wpf.Encoding.Tests
             Assert.Equal("Add", "full".Translated());
             Assert.Equal("Nur deutsch", "germanonly".Translated());
         }
+
+        [Fact]
+        public void LabelsTranslateTheirIdAtRuntime()
+        {
+            Statics.Words = new List<Words> { new Words { Id = "password", English = "Password" } };
+            Statics.Language = "English";
+
+            Assert.Equal("Password:", new TranslatedDescription { Id = "password" }.Id);
+            // The design language serves the designer alone; at runtime the label keeps its text.
+            Assert.Equal("Password", new TranslatedLabel("password") { DesignLanguage = "German" }.ProvideValue(null));
+        }
     }
 }
