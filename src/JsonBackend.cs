@@ -98,9 +98,7 @@ namespace GALVOTIX.App.Wpf.Encoding
         public bool CheckForObject(string objName, bool userpath = false)
         {
             var filepath = userpath ? JsonConnection.UserPath : JsonConnection.Path;
-            var result = false;
-            result = File.Exists(filepath + objName + ".json");
-            return result;
+            return File.Exists(filepath + objName + ".json");
         }
 
         public T1 LoadObject<T1>(string objName, bool userpath = false)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -426,8 +425,6 @@ namespace GALVOTIX.App.Wpf.Encoding
         FileExtensionDecrypt = "nc";
         _settings.LastFileExtensionDecrypt = FileExtensionDecrypt;
       }
-
-      var cultures = CultureInfo.GetCultures(CultureTypes.NeutralCultures | CultureTypes.InstalledWin32Cultures);
 
       ListOfLanguages = new ObservableCollection<string>
       {
