@@ -1531,7 +1531,7 @@ namespace GALVOTIX.App.Wpf.Encoding
         for (var fileoffset = 0; fileoffset < fi.Length; fileoffset += result)
         {
           // The error buffer (buffer2) is passed to the library but never read here.
-          result = decode_cnc_file(buffer, _fileToEncode, fileoffset, 1000, Password, buffer2);
+          result = decode_cnc_file(buffer, _fileToEncode, fileoffset, buffer.Length, Password, buffer2);
           charCnt += result;
 
           // A negative count is turned into an exception so that the outer catch closes the
