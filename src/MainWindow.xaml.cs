@@ -57,8 +57,8 @@ namespace GALVOTIX.App.Wpf.Encoding
             // The selection list is rebuilt from scratch each time, and only data rows of the
             // exact type NcEncodingDataSet are kept.
             _viewModel.ListOfSelectedFiles.Clear();
-            var n = (DataGrid) sender;
-            foreach (var o in n.SelectedItems)
+            var grid = (DataGrid) sender;
+            foreach (var o in grid.SelectedItems)
             {
                 if (o.GetType().Equals(typeof (NcEncodingDataSet)))
                 {

@@ -1267,7 +1267,7 @@ namespace GALVOTIX.App.Wpf.Encoding
     {
       var fileExtension = Path.GetExtension(fileName);
       string targetFilename;
-      var fil = string.Empty;
+      var sourceExtension = string.Empty;
 
       if (UseTargetPath)
       {
@@ -1294,12 +1294,12 @@ namespace GALVOTIX.App.Wpf.Encoding
       if (EncodingMode == EncodingModes.EncryptMode)
       {
         targetFilename = targetFilename + "." + FileExtensionEncrypt;
-        fil = FileExtensionDecrypt;
+        sourceExtension = FileExtensionDecrypt;
       }
       else if (EncodingMode == EncodingModes.DecryptMode)
       {
         targetFilename = targetFilename + "." + FileExtensionDecrypt;
-        fil = FileExtensionEncrypt;
+        sourceExtension = FileExtensionEncrypt;
       }
 
       // Source paths are compared case-insensitively, so the same file is never queued twice.
@@ -1311,7 +1311,7 @@ namespace GALVOTIX.App.Wpf.Encoding
       {
         // A configured extension of "*" accepts any source file. Otherwise the file's extension
         // must match, ignoring case.
-        if (fileExtension.ToLower() == "." + fil.ToLower() || fil =="*")
+        if (fileExtension.ToLower() == "." + sourceExtension.ToLower() || sourceExtension =="*")
         {
           ListOfFilesToEncode.Add(new NcEncodingDataSet()
           {
@@ -1487,12 +1487,12 @@ namespace GALVOTIX.App.Wpf.Encoding
         sb.Append((char) b);
       }
 
-      var bufferv = sb.ToString();
+      var errorText = sb.ToString();
 
       if (_state != States.NoError)
       {
         MessageBox.Show(ExtensionMethods.Translated("messagecouldnotencryptfile") + ": " + _fileToEncode +
-                        $"\nGALVOTIXEncrypt Error: {bufferv}");
+                        $"\nGALVOTIXEncrypt Error: {errorText}");
         _error = true;
       }
 
@@ -1514,7 +1514,7 @@ namespace GALVOTIX.App.Wpf.Encoding
         long charCnt = 0;
         var encode = new ASCIIEncoding();
         var buffer = new byte[1000];
-        var buffer2 = new byte[256];
+        var errorBuffer = new byte[256];
 
         // The target is deleted first because AppendText would otherwise add to the end of an
         // existing file.
@@ -1530,8 +1530,8 @@ namespace GALVOTIX.App.Wpf.Encoding
         // most 1000 bytes, which matches the size of the destination buffer.
         for (var fileoffset = 0; fileoffset < fi.Length; fileoffset += result)
         {
-          // The error buffer (buffer2) is passed to the library but never read here.
-          result = decode_cnc_file(buffer, _fileToEncode, fileoffset, buffer.Length, Password, buffer2);
+          // The error buffer is passed to the library but never read here.
+          result = decode_cnc_file(buffer, _fileToEncode, fileoffset, buffer.Length, Password, errorBuffer);
           charCnt += result;
 
           // A negative count is turned into an exception so that the outer catch closes the
@@ -1543,15 +1543,15 @@ namespace GALVOTIX.App.Wpf.Encoding
 
           try
           {
-            var res = encode.GetString(buffer);
+            var decoded = encode.GetString(buffer);
             // The whole 1000-byte buffer is decoded, then cut to the bytes actually produced in
             // this call. For example, a result of 312 keeps characters 0 to 311.
-            var res2 = res.Substring(0, result);
+            var chunk = decoded.Substring(0, result);
 
             // Null bytes are removed so they never reach the text output.
-            res2 = res2.Replace("\0", "");
+            chunk = chunk.Replace("\0", "");
 
-            asciiEnout.Write(res2);
+            asciiEnout.Write(chunk);
             asciiEnout.Flush();
           }
           catch (Exception ex)

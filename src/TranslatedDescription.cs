@@ -9,7 +9,7 @@ namespace GALVOTIX.App.Wpf.Encoding
         /// </summary>
         public string Id
         {
-            get => Encoding.ExtensionMethods.Translated(_id) + ":";
+            get => _id.Translated() + ":";
             set => _id = value;
         }
     }
