@@ -1167,7 +1167,8 @@ namespace GALVOTIX.App.Wpf.Encoding
     /// </summary>
     private void DeleteSelected()
     {
-      for (int i = 0; i < ListOfSelectedFiles.Count; i--, i++)
+      // i stays 0: each removal shrinks ListOfSelectedFiles through the grid's SelectionChanged.
+      for (int i = 0; i < ListOfSelectedFiles.Count;)
       {
         ListOfFilesToEncode.Remove(ListOfSelectedFiles[i]);
       }
