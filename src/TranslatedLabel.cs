@@ -29,7 +29,7 @@ namespace GALVOTIX.App.Wpf.Encoding
             {
                 // Inside the designer process the word file is read directly, because the runtime
                 // path and Statics are not set up there.
-                if (System.Diagnostics.Process.GetCurrentProcess().ProcessName.ToLower() == @"xdesproc")
+                if (IsInDesigner)
                 {
                     GetDesignText(value);
                 }
@@ -45,6 +45,11 @@ namespace GALVOTIX.App.Wpf.Encoding
             }
         }
 
+        /// <summary>
+        /// True inside the designer process, where the runtime path and Statics are not set up.
+        /// </summary>
+        private static bool IsInDesigner => System.Diagnostics.Process.GetCurrentProcess().ProcessName.ToLower() == @"xdesproc";
+
         private string _designLanguage;
 
         /// <summary>
@@ -58,7 +63,7 @@ namespace GALVOTIX.App.Wpf.Encoding
                 _designLanguage = value;
                 // Inside the designer process, setting the design language translates the current
                 // Id again; the running application keeps its runtime translation.
-                if (System.Diagnostics.Process.GetCurrentProcess().ProcessName.ToLower() == @"xdesproc")
+                if (IsInDesigner)
                 {
                     GetDesignText(Id);
                 }
